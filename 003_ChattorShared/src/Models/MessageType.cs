@@ -1,0 +1,8 @@
+namespace Chattor.Shared.Models
+{
+    public enum MessageType
+    {
+        Text,
+        Image
+    }
+}
