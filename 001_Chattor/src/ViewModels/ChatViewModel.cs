@@ -252,7 +252,7 @@ namespace Chattor.ViewModels
                  Settings.ExpireDate = DateTime.MinValue;
                  Settings.Username = null;
                  Settings.Password = null;
-                 App.Current.MainPage = new AppShell(forceLogin: true);
+                 App.Current.MainPage = new AppShell(showLoginPage: true);
              });
 
             MessagingCenter.Subscribe<object, MessageDto>(this, "Message", (sender, message) =>

@@ -1,0 +1,50 @@
+// Stand-in for Plugin.Media (not served here): the camera takes its picture from the file that the
+// setting CHATTOR_CAMERA names; with no such file there is no camera.
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Plugin.Media.Abstractions;
+
+namespace Plugin.Media
+{
+    public class CrossMedia
+    {
+        public static CrossMedia Current { get; } = new CrossMedia();
+
+        static string Picture => Environment.GetEnvironmentVariable("CHATTOR_CAMERA");
+
+        public bool IsCameraAvailable => File.Exists(Picture);
+        public bool IsTakePhotoSupported => true;
+
+        public Task<bool> Initialize() => Task.FromResult(true);
+
+        public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
+        {
+            if (!IsCameraAvailable)
+                return Task.FromResult<MediaFile>(null);
+            var folder = Path.Combine(Path.GetTempPath(), "Chattor", "Pictures");
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, options.Name);
+            File.Copy(Picture, path, true);
+            return Task.FromResult(new MediaFile(path));
+        }
+    }
+}
+
+namespace Plugin.Media.Abstractions
+{
+    public enum PhotoSize { Small, Medium, Large, Full }
+
+    public class StoreCameraMediaOptions
+    {
+        public string Name { get; set; }
+        public PhotoSize PhotoSize { get; set; }
+    }
+
+    public class MediaFile
+    {
+        public MediaFile(string path) => Path = path;
+        public string Path { get; }
+        public Stream GetStream() => File.OpenRead(Path);
+    }
+}
