@@ -10,7 +10,7 @@ namespace Chattor
 {
     public partial class App : Application
     {
-        public static string Url = "https://chat.example/";
+        public static string Url = Environment.GetEnvironmentVariable("CHATTOR_URL") ?? "https://chat.example/";
 
         public static int UserId { get; set; }
 
@@ -27,7 +27,7 @@ namespace Chattor
             }
             
 
-            MainPage = new NavigationPage(new LoginPage());
+            MainPage = new AppShell();
         }
 
         public string DeviceToken

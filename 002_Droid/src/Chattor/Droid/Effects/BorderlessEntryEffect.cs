@@ -2,6 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 
+[assembly: ResolutionGroupName("Chattor")]
+[assembly: ExportEffect(typeof(Chattor.Droid.Effects.BorderlessEntryEffect), "BorderlessEntryEffect")]
+
 namespace Chattor.Droid.Effects
 {
     public class BorderlessEntryEffect : PlatformEffect

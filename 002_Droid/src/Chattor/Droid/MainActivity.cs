@@ -1,0 +1,17 @@
+using Android.App;
+using Android.OS;
+using Xamarin.Forms.Platform.Android;
+
+namespace Chattor.Droid
+{
+    [Activity(Label = "Chattor", MainLauncher = true)]
+    public class MainActivity : FormsAppCompatActivity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            LoadApplication(new App());
+        }
+    }
+}
