@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.OS;
@@ -24,12 +23,8 @@ namespace Chattor.Tests
         [Fact]
         public async Task APushForTheOpenChatReachesItsMessagesAndANotification()
         {
-            var (bob, _) = await TestServer.SignUp("pushBob");
+            var (bob, _, chat) = await TestPhone.ChatWithBob("pushAnna", "pushBob");
             var phone = await TestPhone.LoggedIn("pushAnna");
-            var (anna, annaLogin) = await TestServer.SignUp("pushAnna");
-            var chat = (await bob.CreateChat(new List<int> { annaLogin.UserId }, null)).Data;
-            await anna.AcceptChatRequest(chat.Id);
-            phone.Do("refresh");
             phone.Tap("pushBob");
             Assert.Contains("No Messages!", phone.Screen);
 
@@ -42,12 +37,8 @@ namespace Chattor.Tests
         [Fact]
         public async Task TheMessageEntrysEffectIsAttached()
         {
-            var (bob, _) = await TestServer.SignUp("effectBob");
+            await TestPhone.ChatWithBob("effectAnna", "effectBob");
             var phone = await TestPhone.LoggedIn("effectAnna");
-            var (anna, annaLogin) = await TestServer.SignUp("effectAnna");
-            var chat = (await bob.CreateChat(new List<int> { annaLogin.UserId }, null)).Data;
-            await anna.AcceptChatRequest(chat.Id);
-            phone.Do("refresh");
             phone.Tap("effectBob");
 
             Entry entry = null;

@@ -1,11 +1,14 @@
 // Test helper: starts the app on the device stand-in as the program starts, against the test server, and reads what it shows.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Chattor.Device;
+using Chattor.Shared;
+using Chattor.Shared.Models;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,6 +47,16 @@ namespace Chattor.Tests
             phone.Tap("<Login>");
             Assert.StartsWith("== Chattor ==", phone.Screen);
             return phone;
+        }
+
+        // Bob makes a chat with the user, who accepts it.
+        public static async Task<(ChatClient Bob, ChatClient Anna, ChatDto Chat)> ChatWithBob(string anna, string bob)
+        {
+            var (bobClient, _) = await TestServer.SignUp(bob);
+            var (annaClient, annaLogin) = await TestServer.SignUp(anna);
+            var chat = (await bobClient.CreateChat(new List<int> { annaLogin.UserId }, null)).Data;
+            await annaClient.AcceptChatRequest(chat.Id);
+            return (bobClient, annaClient, chat);
         }
 
         // Taps (or types into) the first line of the current page that contains the text.

@@ -36,6 +36,8 @@ namespace Chattor.Device
         {
             server = new HttpClient { BaseAddress = new Uri(url) };
             DiagnosticListener.AllListeners.Subscribe(this);
+            // Waiting for the app blocks a thread; answers must not wait for the pool to grow.
+            ThreadPool.SetMinThreads(32, 32);
         }
 
         public FormsAppCompatActivity Activity => activity;
@@ -135,7 +137,9 @@ namespace Chattor.Device
             switch (element)
             {
                 case Label label:
-                    lines.Add((right + (label.FormattedText?.ToString() ?? label.Text), Tapper(label), null));
+                    var text = label.FormattedText?.ToString() ?? label.Text;
+                    if (!string.IsNullOrEmpty(text))
+                        lines.Add((right + text, Tapper(label), null));
                     return;
                 case Entry entry:
                     lines.Add(($"[{entry.Placeholder}] {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}", Tapper(entry), t => entry.Text = t));

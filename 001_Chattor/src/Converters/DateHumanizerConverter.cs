@@ -9,7 +9,7 @@ namespace Chattor.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return ((DateTime)value).AddHours(9).Humanize(false, null, new CultureInfo("en-US"));
+            return ((DateTime)value).ToLocalTime().Humanize(false, null, new CultureInfo("en-US"));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
