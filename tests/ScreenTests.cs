@@ -152,8 +152,8 @@ namespace Chattor.Tests
             var messages = await bob.GetMessages(chat.Id);
             Assert.Equal("Hello Bob", messages[1].Content);
             Assert.Equal(MessageType.Image, messages[0].Type);
-            var bytes = await new HttpClient().GetByteArrayAsync(await TestServer.Url + "/thumbs/" + messages[0].ThumbnailSource);
-            Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
+            var shown = Regex.Match(phone.Screen, @">> \[image (\S+)\]").Groups[1].Value;
+            Assert.Equal(new byte[] { 1, 2, 3 }, await new HttpClient().GetByteArrayAsync(shown));
         }
 
         [Fact]

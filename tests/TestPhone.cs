@@ -25,7 +25,7 @@ namespace Chattor.Tests
 
         public static async Task<Phone> Start(bool newPhone = true)
         {
-            var url = await TestServer.Url;
+            var url = await TestServer.Url + "/";
             Environment.SetEnvironmentVariable("CHATTOR_URL", url);
             if (newPhone)
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory().FullName);

@@ -158,6 +158,9 @@ namespace Chattor.Device
                     var name = context?.GetType().GetProperties().FirstOrDefault(p => p.GetValue(context) == image.Command)?.Name;
                     lines.Add(($"{right}<{name ?? "image"}>", ((IButtonController)image).SendClicked, null));
                     return;
+                case View picture when picture.GetType().GetProperty("Source")?.GetValue(picture) is UriImageSource image:
+                    lines.Add(($"{right}[image {image.Uri}]", Tapper(picture), null));
+                    return;
                 case ItemsView items:
                     var source = items.ItemsSource?.Cast<object>().ToList();
                     if (source == null || source.Count == 0)

@@ -1,5 +1,6 @@
 // Stand-in for Plugin.Media (not served here): the camera takes its picture from the file that the
-// setting CHATTOR_CAMERA names; with no such file there is no camera.
+// setting CHATTOR_CAMERA names, saved as a new file under the options' Name; with no such file there
+// is no camera.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -22,10 +23,12 @@ namespace Plugin.Media
         {
             if (!IsCameraAvailable)
                 return Task.FromResult<MediaFile>(null);
-            var folder = Path.Combine(Path.GetTempPath(), "Chattor", "Pictures");
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Chattor", "Pictures");
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, options.Name);
-            File.Copy(Picture, path, true);
+            for (var i = 1; File.Exists(path); i++)
+                path = Path.Combine(folder, $"{Path.GetFileNameWithoutExtension(options.Name)}_{i}{Path.GetExtension(options.Name)}");
+            File.Copy(Picture, path);
             return Task.FromResult(new MediaFile(path));
         }
     }

@@ -11,7 +11,7 @@ namespace Chattor.Converters
             if (!(value is string str))
                 return "";
             else
-                return $"{App.Url}/thumbs/{str}";
+                return $"{App.Url}thumbs/{str}";
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
