@@ -126,15 +126,9 @@ namespace Android.Content
 
     public class Intent
     {
-        public Intent(Context context, Type type) => Type = type;
-        public Type Type { get; }
-        public ActivityFlags Flags { get; private set; }
+        public Intent(Context context, Type type) { }
 
-        public Intent AddFlags(ActivityFlags flags)
-        {
-            Flags |= flags;
-            return this;
-        }
+        public Intent AddFlags(ActivityFlags flags) => this;
     }
 }
 
@@ -149,7 +143,6 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
     }
 
@@ -184,10 +177,7 @@ namespace Android.App
 
     public class PendingIntent
     {
-        PendingIntent(Intent intent) => Intent = intent;
-        public Intent Intent { get; }
-
-        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent);
+        public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent();
     }
 
     public enum NotificationPriority { Max = 2 }
@@ -207,15 +197,8 @@ namespace Android.App
 
     public class NotificationChannel
     {
-        public NotificationChannel(string id, string name, NotificationImportance importance)
-        {
-            Id = id;
-            Name = name;
-            Importance = importance;
-        }
+        public NotificationChannel(string id, string name, NotificationImportance importance) => Importance = importance;
 
-        public string Id { get; }
-        public string Name { get; }
         public NotificationImportance Importance { get; set; }
         public void EnableLights(bool lights) { }
         public void EnableVibration(bool vibration) { }
