@@ -129,11 +129,13 @@ namespace Chattor.Device
             }
         }
 
-        void Walk(Element element)
+        // Lines of views aligned to the right, or inside such a view, are marked so.
+        void Walk(Element element, string right = "")
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
-            var right = element is View view && view.HorizontalOptions.Alignment == LayoutAlignment.End ? "        >> " : "";
+            if (element is View view && view.HorizontalOptions.Alignment == LayoutAlignment.End)
+                right = "        >> ";
             switch (element)
             {
                 case Label label:
@@ -166,7 +168,7 @@ namespace Chattor.Device
                     if (source == null || source.Count == 0)
                     {
                         if (items.EmptyView is Element empty)
-                            Walk(empty);
+                            Walk(empty, right);
                         return;
                     }
                     foreach (var item in source)
@@ -174,16 +176,12 @@ namespace Chattor.Device
                         var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
                         var content = (View)template.CreateContent();
                         content.BindingContext = item;
-                        var before = lines.Count;
-                        Walk(content);
-                        if (content.HorizontalOptions.Alignment == LayoutAlignment.End || content is ContentView c && c.Content?.HorizontalOptions.Alignment == LayoutAlignment.End)
-                            for (var i = before; i < lines.Count; i++)
-                                lines[i] = ("        >> " + lines[i].Text, lines[i].Tap, lines[i].Type);
+                        Walk(content, right);
                     }
                     return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren)
-                Walk(child);
+                Walk(child, right);
         }
 
         // A tap on a view goes to the nearest tap gesture of it or its parents.
