@@ -48,7 +48,7 @@ namespace Chattor.Device
             var types = Assembly.Load("Chattor.Android").GetTypes();
             var service = types.Single(t => t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(MessagingEvent)));
             messaging = (FirebaseMessagingService)Activator.CreateInstance(service);
-            var tokenFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Chattor", "firebase-token");
+            var tokenFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Chattor", "firebase-token");
             if (!File.Exists(tokenFile))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(tokenFile));
