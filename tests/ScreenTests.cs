@@ -48,7 +48,7 @@ namespace Chattor.Tests
         }
 
         [Fact]
-        public async Task LoginRefusesEmptyAndWrongFieldsAndKeepsAGoodLogin()
+        public async Task LoginRefusesEmptyAndWrongFieldsAndRemembersTheUserOnlyWhenAsked()
         {
             await TestServer.SignUp("logAnna");
             var phone = await TestPhone.Start();
@@ -64,8 +64,8 @@ namespace Chattor.Tests
 
             Assert.StartsWith("== Chattor ==", phone.Screen);
             Assert.NotNull(Settings.AccessToken);
-            Assert.Equal(TestServer.Email("logAnna"), Settings.Username);
-            Assert.Equal(TestServer.Password, Settings.Password);
+            Assert.Null(Settings.Username);
+            Assert.Null(Settings.Password);
         }
 
         [Fact]
@@ -78,6 +78,10 @@ namespace Chattor.Tests
             Settings.AccessToken = null;
             Assert.StartsWith("== Chattor ==", (await TestPhone.Start(newPhone: false)).Screen);
             Assert.NotNull(Settings.AccessToken);
+
+            Settings.ExpireDate = DateTime.UtcNow.AddHours(-3);
+            Assert.StartsWith("== Chattor ==", (await TestPhone.Start(newPhone: false)).Screen);
+            Assert.True(Settings.ExpireDate > DateTime.UtcNow);
         }
 
         [Fact]

@@ -37,13 +37,14 @@ namespace Chattor.Tests
             return phone;
         }
 
-        // A phone on which the user has signed up on the server and logged in.
+        // A phone on which the user has signed up on the server and logged in, to be remembered.
         public static async Task<Phone> LoggedIn(string userName)
         {
             await TestServer.SignUp(userName);
             var phone = await Start();
             phone.Tap("[Email]", TestServer.Email(userName));
             phone.Tap("[Password]", TestServer.Password);
+            phone.Tap("(off)");
             phone.Tap("<Login>");
             Assert.StartsWith("== Chattor ==", phone.Screen);
             return phone;

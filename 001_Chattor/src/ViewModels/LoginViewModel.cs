@@ -109,7 +109,7 @@ namespace Chattor.ViewModels
             IsBusy = true;
             if (!string.IsNullOrEmpty(Settings.AccessToken))
             {
-                if (Settings.ExpireDate > DateTime.Now.AddHours(-24))
+                if (Settings.ExpireDate > DateTime.UtcNow)
                 {
                     await Continue();
                     return;
@@ -125,13 +125,14 @@ namespace Chattor.ViewModels
         }
         private void SaveCredentialsIfRequested()
         {
-            Settings.Username = UserName;
-            Settings.Password = Password;
+            Settings.Username = RememberMe ? UserName : null;
+            Settings.Password = RememberMe ? Password : null;
         }
         private void LoadSavedCredentialsIfRequested()
         {
             UserName = Settings.Username;
             Password = Settings.Password;
+            RememberMe = !string.IsNullOrEmpty(UserName);
 
         }
         private bool Validate()
