@@ -10,6 +10,10 @@ using Chattor.Configuration;
 using Chattor.Device;
 using Chattor.Shared;
 using Chattor.Shared.Models;
+using Chattor.ViewModels;
+using Chattor.Views;
+using Android.OS;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Chattor.Tests
@@ -17,6 +21,13 @@ namespace Chattor.Tests
     public class ScreenTests
     {
         static string[] Lines(Phone phone) => phone.Screen.Split('\n');
+
+        static T OnMain<T>(Func<ChatViewModel, T> read)
+        {
+            T value = default;
+            Looper.MainLooper.Send(_ => value = read(ViewModelLocator.ChatViewModel), null);
+            return value;
+        }
 
         [Fact]
         public async Task RegisterRefusesBadFormsThenCreatesTheAccount()
@@ -87,13 +98,14 @@ namespace Chattor.Tests
         [Fact]
         public async Task TheChatsPageListsChatsWithTheirLastMessageAndWaitingRequests()
         {
-            var phone = await TestPhone.LoggedIn("listAnna");
-            Assert.Contains("No chats!", phone.Screen);
-            var (bob, _, chat) = await TestPhone.ChatWithBob("listAnna", "listBob");
-            await bob.Send(new SendMessageModel { ChatId = chat.Id, Content = "Morning" });
             var (carl, _) = await TestServer.SignUp("listCarl");
             var (_, annaLogin) = await TestServer.SignUp("listAnna");
             await carl.CreateChat(new List<int> { annaLogin.UserId }, null);
+            var phone = await TestPhone.LoggedIn("listAnna");
+            Assert.Contains("No chats!", phone.Screen);
+            Assert.Equal(1, OnMain(vm => vm.Requests.Count));
+            var (bob, _, chat) = await TestPhone.ChatWithBob("listAnna", "listBob");
+            await bob.Send(new SendMessageModel { ChatId = chat.Id, Content = "Morning" });
 
             phone.Do("refresh");
 
@@ -102,6 +114,7 @@ namespace Chattor.Tests
             Assert.Contains(lines, l => l.EndsWith(". listBob: Morning"));
             Assert.Contains(lines, l => Regex.IsMatch(l, @"\. (now|.* ago)$"));
             Assert.Contains("New chat requests!", phone.Screen);
+            Assert.Equal(1, OnMain(vm => vm.Requests.Count));
             phone.Tap("<Open>");
             Assert.StartsWith("== Chat Requests ==", phone.Screen);
             Assert.Contains("listCarl, listAnna", phone.Screen);
@@ -171,7 +184,10 @@ namespace Chattor.Tests
             Assert.Contains("[alert] No user selected!", TestPhone.Log);
             phone.Tap("[Search]", "mkB");
             Assert.DoesNotContain("mkCarl", phone.Screen);
-            phone.Tap("[Search]", "mk");
+            OnMain(vm => vm.Search = "m");
+            OnMain(vm => vm.Search = "mk");
+            phone.Show();
+            Assert.Single(Lines(phone), l => l.EndsWith(". mkBob"));
             phone.Tap("<Select>");
             Assert.DoesNotContain("[Group Name]", phone.Screen);
             phone.Tap("mkBob");

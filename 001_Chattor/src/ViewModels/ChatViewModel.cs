@@ -93,7 +93,7 @@ namespace Chattor.ViewModels
         {
             client = new ChatClient(App.GetHttpHandler);
 
-            RefreshCommand = new Command(() =>
+            RefreshCommand = new Command(async () =>
             {
                 IsBusy = true;
                 if (Connectivity.NetworkAccess != NetworkAccess.Internet)
@@ -102,8 +102,8 @@ namespace Chattor.ViewModels
                     IsBusy = false;
                     return;
                 }
-                GetChats();
-                GetRequests();
+                await GetChats();
+                await GetRequests();
                 IsBusy = false;
             });
 
@@ -300,8 +300,8 @@ namespace Chattor.ViewModels
 
         private async Task GetRequests()
         {
-            Requests.Clear();
             var requests = await client.GetChatRequests();
+            Requests.Clear();
             foreach (var request in requests)
             {
                 Requests.Add(request);
@@ -336,8 +336,8 @@ namespace Chattor.ViewModels
 
         private async Task GetUsers(string name = null)
         {
-            Users.Clear();
             var users = await client.GetUsers(new FilterParams { Page = 0, PerPage = 100, Name = name });
+            Users.Clear();
             foreach (var user in users)
             {
                 Users.Add(user);
