@@ -137,6 +137,11 @@ namespace Chattor.Tests
             Assert.True(second > first);
             Assert.Contains(">> Second", lines[second]);
             Assert.DoesNotContain("openAnna", phone.Screen);
+            Assert.Equal(2, OnMain(vm =>
+            {
+                var list = ((ChatPage)Shell.Current.CurrentPage).FindByName<CollectionView>("messagesCollectionView");
+                return vm.Messages.Concat(vm.Messages).Select(m => ((DataTemplateSelector)list.ItemTemplate).SelectTemplate(m, list)).Distinct().Count();
+            }));
         }
 
         [Fact]

@@ -6,13 +6,16 @@ namespace Chattor.Selectors
 {
    public  class MessageBubbleTemplateSelector : DataTemplateSelector
     {
+        readonly DataTemplate senderTemplate = new DataTemplate(() => new ChatMessageTemplate(true));
+        readonly DataTemplate receiverTemplate = new DataTemplate(() => new ChatMessageTemplate(false));
+
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
             var m = item as MessageDto;
             if (m.SenderId==App.UserId)
-                return new DataTemplate(() => new ChatMessageTemplate(true));
+                return senderTemplate;
 
-            return new DataTemplate(() => new ChatMessageTemplate(false));
+            return receiverTemplate;
         }
 
     }
