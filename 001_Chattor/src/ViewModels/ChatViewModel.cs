@@ -132,6 +132,7 @@ namespace Chattor.ViewModels
                 if (HasImage)
                 {
                     result = await client.SendImage(model, File.ReadAllBytes(ImagePath), ImagePath, stream);
+                    stream.Dispose();
                 }
                 else
                 {
@@ -225,6 +226,7 @@ namespace Chattor.ViewModels
                     return;
                 }
                 ImagePath = file.Path;
+                stream?.Dispose();
                 stream = file.GetStream();
                 OnPropertyChanged("HasImage");
             });
