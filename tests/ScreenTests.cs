@@ -189,10 +189,11 @@ namespace Chattor.Tests
             Assert.Contains("[alert] No user selected!", TestPhone.Log);
             phone.Tap("[Search]", "mkB");
             Assert.DoesNotContain("mkCarl", phone.Screen);
-            OnMain(vm => vm.Search = "m");
+            OnMain(vm => vm.Search = "mkB");
             OnMain(vm => vm.Search = "mk");
             phone.Show();
             Assert.Single(Lines(phone), l => l.EndsWith(". mkBob"));
+            Assert.Contains(". mkCarl", phone.Screen);
             phone.Tap("<Select>");
             Assert.DoesNotContain("[Group Name]", phone.Screen);
             phone.Tap("mkBob");

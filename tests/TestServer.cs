@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Chattor.Server;
 using Chattor.Shared;
 using Chattor.Shared.Models;
+using Microsoft.AspNetCore.Builder;
 
 namespace Chattor.Tests
 {
@@ -16,6 +17,8 @@ namespace Chattor.Tests
         static readonly Lazy<Task<string>> url = new(async () =>
         {
             var app = ChatServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            // A search for "mkB" is answered late, as on a slow network, so a search typed after it is answered first.
+            app.Use(async (context, next) => { if (context.Request.Query["name"] == "mkB") await Task.Delay(500); await next(); });
             await app.StartAsync();
             return app.Urls.First();
         });

@@ -339,6 +339,8 @@ namespace Chattor.ViewModels
         private async Task GetUsers(string name = null)
         {
             var users = await client.GetUsers(new FilterParams { Page = 0, PerPage = 100, Name = name });
+            if (name != null && name != Search)
+                return;
             Users.Clear();
             foreach (var user in users)
             {
