@@ -1,4 +1,4 @@
-// Stand-in for the parts of Android, AndroidX and Firebase messaging that 002_Droid calls. There is
+// Stand-in for the parts of Android, AndroidX and Firebase messaging that Chattor.Android calls. There is
 // no phone here: notifications are printed, and activities and services are started by stubs/Device.
 using System;
 using System.Collections.Concurrent;
