@@ -1,13 +1,14 @@
-#pragma warning disable 1591
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
-namespace Chattor.Views {
-    
-    
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class SettingsPage : global::Xamarin.Forms.ContentPage {
-        
-        public SettingsPage() {
-            this.InitializeComponent();
+namespace Chattor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SettingsPage : ContentPage
+    {
+        public SettingsPage()
+        {
+            InitializeComponent();
             checkBox.IsToggled = Configuration.Settings.UseChatHeads;
             checkBox2.IsToggled = Configuration.Settings.UseChatHeadsOnlyOnNewMessage;
 

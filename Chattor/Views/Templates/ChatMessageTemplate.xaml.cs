@@ -1,15 +1,14 @@
-#pragma warning disable 1591
-
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
-namespace Chattor.Views.Templates {
-    
-    
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class ChatMessageTemplate : global::Xamarin.Forms.ContentView {
-        
-        public ChatMessageTemplate(bool isSender = false) {
-            this.InitializeComponent();
+namespace Chattor.Views.Templates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChatMessageTemplate : ContentView
+    {
+        public ChatMessageTemplate(bool isSender = false)
+        {
+            InitializeComponent();
 
             if (isSender)
             {
