@@ -9,26 +9,26 @@ namespace Chattor.Views
         public SettingsPage()
         {
             InitializeComponent();
-            checkBox.IsToggled = Configuration.Settings.UseChatHeads;
-            checkBox2.IsToggled = Configuration.Settings.UseChatHeadsOnlyOnNewMessage;
+            chatHeadsSwitch.IsToggled = Configuration.Settings.UseChatHeads;
+            onlyOnNewMessageSwitch.IsToggled = Configuration.Settings.UseChatHeadsOnlyOnNewMessage;
 
-            checkBox.Toggled += (sender, e) =>
+            chatHeadsSwitch.Toggled += (sender, e) =>
             {
                 Configuration.Settings.UseChatHeads = e.Value;
 
                 if (!e.Value)
                 {
-                    checkBox2.IsToggled = false;
+                    onlyOnNewMessageSwitch.IsToggled = false;
                     Configuration.Settings.UseChatHeadsOnlyOnNewMessage = false;
                 }
             };
-            checkBox2.Toggled += (sender, e) =>
+            onlyOnNewMessageSwitch.Toggled += (sender, e) =>
             {
-                Configuration.Settings.UseChatHeadsOnlyOnNewMessage = checkBox2.IsToggled;
+                Configuration.Settings.UseChatHeadsOnlyOnNewMessage = onlyOnNewMessageSwitch.IsToggled;
 
                 if (e.Value)
                 {
-                    checkBox.IsToggled = true;
+                    chatHeadsSwitch.IsToggled = true;
                     Configuration.Settings.UseChatHeads = true;
                 }
             };
