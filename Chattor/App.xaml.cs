@@ -4,6 +4,7 @@ using System;
 using System.IdentityModel.Tokens.Jwt;
 using System.Linq;
 using System.Net.Http;
+using System.Security.Claims;
 using Xamarin.Forms;
 
 namespace Chattor
@@ -70,7 +71,7 @@ namespace Chattor
         {
             var token = new JwtSecurityToken(resultToken);
             UserId = int.Parse(token.Claims.First(c => c.Type == "Id").Value);
-            UserName = token.Claims.First(c => c.Type== "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/name").Value;
+            UserName = token.Claims.First(c => c.Type == ClaimTypes.Name).Value;
         }
     }
 }

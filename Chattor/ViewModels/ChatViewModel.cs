@@ -261,10 +261,10 @@ namespace Chattor.ViewModels
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    if (message.AdditionalInfo == "New chat REQUEST!")
+                    if (message.AdditionalInfo == SharedConstants.NewChatRequest)
                     {
                         GetRequests();
-                        UserDialogs.Instance.Toast(new ToastConfig("New chat REQUEST!")
+                        UserDialogs.Instance.Toast(new ToastConfig(SharedConstants.NewChatRequest)
                         {
                             Duration = TimeSpan.FromSeconds(15),
                             Action = new ToastAction
