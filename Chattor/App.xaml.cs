@@ -56,7 +56,7 @@ namespace Chattor
         {
         }
 
-        public static HttpClient GetHttpHandler()
+        public static HttpClient GetHttpClient()
         {
             return new HttpClient()
             {

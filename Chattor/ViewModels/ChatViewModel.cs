@@ -91,7 +91,7 @@ namespace Chattor.ViewModels
 
         public ChatViewModel()
         {
-            client = new ChatClient(App.GetHttpHandler);
+            client = new ChatClient(App.GetHttpClient);
 
             RefreshCommand = new Command(async () =>
             {

@@ -47,7 +47,7 @@ namespace Chattor.ViewModels
 
         public LoginViewModel()
         {
-            Client = new ChatClient(App.GetHttpHandler);
+            Client = new ChatClient(App.GetHttpClient);
             LoadSavedCredentialsIfRequested();
 
             LoginCommand = new Command(async () =>
@@ -71,7 +71,7 @@ namespace Chattor.ViewModels
                     Settings.AccessToken = result.Token;
                     Settings.ExpireDate = result.ExpireDate ?? DateTime.MinValue;
                     App.ParseToken(result.Token);
-                    Client = new ChatClient(App.GetHttpHandler);
+                    Client = new ChatClient(App.GetHttpClient);
                     var success = await Client.RegisterDevice(((App)Application.Current).DeviceToken);
                     if (success)
                     {

@@ -60,7 +60,7 @@ namespace Chattor.ViewModels
 
         public RegisterViewModel()
         {
-            Client = new ChatClient(App.GetHttpHandler);
+            Client = new ChatClient(App.GetHttpClient);
             RegisterCommand = new Command(async () =>
             {
                 if (Connectivity.NetworkAccess != NetworkAccess.Internet)
