@@ -14,7 +14,7 @@ namespace Chattor.Configuration
         public static bool UseChatHeadsOnlyOnNewMessage { get => Preferences.Get("chatheadsonlyonnew", true); set => Preferences.Set("chatheadsonlyonnew", value); }
         public static string AndroidDeviceToken { get => Preferences.Get("androiddevicetoken", null); set => Preferences.Set("androiddevicetoken", value); }
 
-        public static System.DateTime ExpireDate { get => Preferences.Get("expiredate", System.DateTime.MinValue); set => Preferences.Set("expiredate", value); }
+        public static DateTime ExpireDate { get => Preferences.Get("expiredate", DateTime.MinValue); set => Preferences.Set("expiredate", value); }
 
         private static string GetPassword()
         {

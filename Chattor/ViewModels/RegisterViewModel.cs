@@ -90,7 +90,7 @@ namespace Chattor.ViewModels
                 }
                 else
                 {
-                    await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Register", result.Message, "Close");
+                    await Application.Current.MainPage.DisplayAlert("Register", result.Message, "Close");
                 }
                 IsBusy = false;
             });

@@ -30,11 +30,11 @@ namespace Chattor.Views
 
             if (sender is Image image)
             {
-                user = ((BindableObject) image).BindingContext as UserDto;
+                user = image.BindingContext as UserDto;
             }
             else if (sender is StackLayout stackLayout)
             {
-                user = ((BindableObject) stackLayout).BindingContext as UserDto;
+                user = stackLayout.BindingContext as UserDto;
             }
 
             VM.RemoveUserCommand.Execute(user);
